@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -49,12 +50,12 @@ public static class Host
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         string command = words.Length > 0 ? words[0] : "";
-        bool square = words.Length == 2 && int.TryParse(words[1], out int n) && n >= 0 && n < 49;
-        bool seconds = words.Length == 2 && float.TryParse(words[1], out float s) && s >= 0;
+        string argument = words.Length == 2 ? words[1] : null;
+        bool square = int.TryParse(argument, out int n) && n >= 0 && n < 49;
+        bool seconds = float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float s) && s >= 0;
         var button = Scenes.buttons.FirstOrDefault(b => b.name == command && b.holder.activeSelf);
         if ((command == "click" || command == "hover") && square)
         {
-            n = int.Parse(words[1]);
             Engine.pointer = new Vector2(n % 7, n / 7);
             if (command == "click")
             {
@@ -67,7 +68,7 @@ public static class Host
         }
         else if (command == "wait" && seconds)
         {
-            Frames(float.Parse(words[1]));
+            Frames(s);
         }
         else if (button.press != null && words.Length == 1)
         {
