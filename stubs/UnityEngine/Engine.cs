@@ -177,8 +177,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < boxes.Count; j++)
                 {
                     BoxCollider2D a = boxes[i], b = boxes[j];
-                    Vector3 pa = a.transform.position, pb = b.transform.position;
-                    if (Math.Abs(pa.x - pb.x) < (a.size.x + b.size.x) / 2 && Math.Abs(pa.y - pb.y) < (a.size.y + b.size.y) / 2)
+                    if (Overlap(a.transform.position, a.size, b.transform.position, b.size))
                     {
                         now.Add((a, b));
                         if (!touching.Contains((a, b)))
@@ -197,8 +196,7 @@ namespace UnityEngine
         /// </summary>
         private static void Mouse()
         {
-            BoxCollider2D hit = Boxes().LastOrDefault(b =>
-                Math.Abs(pointer.x - b.transform.position.x) < b.size.x / 2 && Math.Abs(pointer.y - b.transform.position.y) < b.size.y / 2);
+            BoxCollider2D hit = Boxes().LastOrDefault(b => Overlap(pointer, new Vector2(0, 0), b.transform.position, b.size));
             GameObject over = hit?.gameObject;
             if (hovered != null && hovered != over && objects.Contains(hovered))
             {
@@ -214,6 +212,14 @@ namespace UnityEngine
                 }
             }
             clicked = false;
+        }
+
+        /// <summary>
+        /// Whether two boxes, each given by its centre and size, overlap; touching edges do not.
+        /// </summary>
+        private static bool Overlap(Vector2 centreA, Vector2 sizeA, Vector2 centreB, Vector2 sizeB)
+        {
+            return Math.Abs(centreA.x - centreB.x) < (sizeA.x + sizeB.x) / 2 && Math.Abs(centreA.y - centreB.y) < (sizeA.y + sizeB.y) / 2;
         }
 
         private static void SendAll(GameObject target, string message, params object[] args)
