@@ -362,11 +362,9 @@ public class PieceMovement : MonoBehaviour
         float speed = 4.5f;
         Vector2 destination = new Vector2(node.position.x, node.position.y);
 
-        while ((Vector2)transform.position != new Vector2(node.position.x, node.position.y))
+        while ((Vector2)transform.position != destination)
         {
-            var temp_position = (Vector2)transform.position;
-           
-            transform.position = Vector2.MoveTowards(temp_position, destination, speed * Time.deltaTime);
+            transform.position = Vector2.MoveTowards(transform.position, destination, speed * Time.deltaTime);
             yield return null;
         }
     }
